@@ -1,5 +1,24 @@
 using UnityEngine;
 
+[System.Serializable]
+public class BulletModelData {
+    public string AnimatorBullet;
+    public string SpriteBullet;
+}
+
+[System.Serializable]
+public class BulletModels {
+    public BulletModelData[] bulletModels;
+}
+
+/// <summary>
+/// A struct, so ReadBulletModels can write through models[i].
+/// </summary>
+public struct BulletModel {
+    public RuntimeAnimatorController AnimatorBullet;
+    public Sprite SpriteBullet;
+}
+
 /// <summary>
 /// Spawns pooled bullets through TrashMan. Bullet models are loaded once in Awake from the
 /// BulletFactoryJSON resource.

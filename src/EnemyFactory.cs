@@ -10,6 +10,42 @@ public class EnemyData{
     public int FireType;
     public int ScorePerKill;
 }
+
+[System.Serializable]
+public class ModeloEnemigoData{
+    public string AnimatorModel;
+    public string SpriteModel;
+}
+
+[System.Serializable]
+public class ModelosEnemigos{
+    public ModeloEnemigoData[] models;
+}
+
+/// <summary>
+/// A struct, so ReadModels can write through models[i].
+/// </summary>
+public struct ModeloEnemigo{
+    public RuntimeAnimatorController AnimatorModel;
+    public Sprite SpriteModel;
+}
+
+[System.Serializable]
+public class FireType{
+    public float FireRate;
+    public float FireFreq;
+    public float BulletSpeed;
+}
+
+[System.Serializable]
+public class FireTypes{
+    public FireType[] fireTypes;
+}
+
+[System.Serializable]
+public class EnemyTypes{
+    public EnemyData[] enemyTypes;
+}
 public class EnemyFactory : MonoBehaviour
 {
     public GameObject EnemyPrefab;

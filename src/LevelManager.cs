@@ -7,6 +7,19 @@ public class Levels{
     public Level[] levels;
 }
 
+/// <summary>
+/// Each row holds enemy type indexes, one a column; a negative entry is a gap.
+/// </summary>
+[System.Serializable]
+public class Level{
+    public int[] row0;
+    public int[] row1;
+    public int[] row2;
+    public int[] row3;
+    public int[] row4;
+    public float baseTurnTime;
+}
+
 public class LevelManager : MonoBehaviour
 {
     /// <summary>

@@ -408,6 +408,7 @@ public class Manager: Singleton<Manager>
 	public void changeControl(int code){
 		
 		controlCode = code;
+		PlayerPrefs.SetInt("PlayerControl", code);
 
         switch (controlCode)
         {

@@ -1,0 +1,32 @@
+// Stand-in for Unity's UI package (UnityEngine.UI): the fields the scripts set and read. Nothing is drawn.
+namespace UnityEngine.UI
+{
+    public class Graphic : Component { }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite;
+    }
+
+    public class Text : Graphic
+    {
+        public string text;
+    }
+
+    public class Slider : Component
+    {
+        public float value;
+    }
+
+    public struct SpriteState
+    {
+        public Sprite highlightedSprite, pressedSprite, disabledSprite;
+    }
+
+    public class Button : Component
+    {
+        public bool interactable = true;
+        public SpriteState spriteState;
+        public Graphic targetGraphic;
+    }
+}

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts the program afresh, through the example's scenes and the engine's frame loop.
+/// </summary>
+public abstract class Play
+{
+    protected Play()
+    {
+        PlayerPrefs.DeleteAll();
+        Screen.width = 1280;
+        Screen.height = 720;
+        Game.Start();
+    }
+
+    protected static Manager M => Manager.Instance;
+    protected static MainSceneElements Scene => Object.FindObjectOfType<MainSceneElements>();
+    protected static GiraldeitorController Ship => Scene.giraldeitorController;
+    protected static AudioSource Audio => M.audioSource;
+    protected static string Do(string command) => Game.Run(command);
+
+    /// <summary>A new game, played from when the level panel hides.</summary>
+    protected static void StartGame()
+    {
+        Do("play");
+        Do("wait 1.5");
+    }
+
+    protected static List<EnemyObject> Enemies =>
+        Object.FindObjectsOfType<EnemyObject>(true).Where(e => e.gameObject.activeSelf && e.Alive()).ToList();
+
+    protected static List<EnemyObject> Row(Transform row) => Enemies.Where(e => e.transform.parent == row).OrderBy(e => e.transform.position.x).ToList();
+
+    protected static int Hearts => Object.FindObjectsOfType<LifeChecker>(true).Sum(l => l.sockets.Count(s => s.sprite == l.fullHeart));
+
+    protected static void Shot(bool isEnemy, Vector3 at) => M.bulletFactory.SpawnBullet((int)(isEnemy ? BULLETS.ENEMY : BULLETS.PLAYER), isEnemy, 1, at.x, at.y);
+}
