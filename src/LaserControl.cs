@@ -29,12 +29,12 @@ public class LaserControl : MonoBehaviour
     
     /// <summary>
     /// Uses Stay rather than Enter, so enemies already inside when the window opens are still
-    /// caught.
+    /// caught. An enemy already dead stays inside until it despawns, and is not killed again.
     /// </summary>
     void OnTriggerStay2D(Collider2D other)
     {
 
-        if (other.GetComponent<EnemyObject>()!=null && destroy)
+        if (other.GetComponent<EnemyObject>()!=null && destroy && other.GetComponent<EnemyObject>().Alive())
         {
             other.GetComponent<EnemyObject>().LaserKill();            
         }

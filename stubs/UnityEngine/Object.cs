@@ -181,10 +181,21 @@ namespace UnityEngine
         public double wake;
         public int frame;
 
+        /// <summary>
+        /// Runs the routine to its next yield. An exception is printed and ends it, as in Unity.
+        /// </summary>
         public bool Next()
         {
-            if (!body.MoveNext())
+            try
+            {
+                if (!body.MoveNext())
+                    return false;
+            }
+            catch (System.Exception e)
+            {
+                System.Console.Error.WriteLine(e);
                 return false;
+            }
             wake = Time.now + ((body.Current as WaitForSeconds)?.seconds ?? 0);
             frame = Engine.frame;
             return true;

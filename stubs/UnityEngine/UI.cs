@@ -13,9 +13,12 @@ namespace UnityEngine.UI
         public string text;
     }
 
+    /// <summary>Its value stays between 0 and 1.</summary>
     public class Slider : Component
     {
-        public float value;
+        float current;
+
+        public float value { get => current; set => current = System.Math.Clamp(value, 0, 1); }
     }
 
     public struct SpriteState
