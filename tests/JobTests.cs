@@ -26,13 +26,6 @@ public class JobTests : Play
     internal static float[] Intervals(List<(float time, Vector3 at)> moves) =>
         moves.Skip(2).Select((m, i) => m.time - moves[i + 1].time).ToArray();
 
-    static float Moved(string command)
-    {
-        float x = Ship.transform.position.x;
-        Do(command);
-        return Ship.transform.position.x - x;
-    }
-
     [Fact]
     public void Start_loads_the_menu_and_plays_its_music()
     {
@@ -136,8 +129,7 @@ public class JobTests : Play
         Assert.Equal(2.5f, looks["ShotDouble"], 2);
         Assert.Equal(3f, looks["ShotPower"], 2);
 
-        Shot(true, Ship.transform.position);
-        Do("wait 0.1");
+        Hit(Ship, true);
         Assert.Equal(2, Hearts);
         Assert.Equal("PLAYER_DAMAGE", Audio.played.Last().name);
     }
@@ -184,5 +176,140 @@ public class JobTests : Play
         float x = Ship.transform.position.x;
         Do("keys D 0.5");
         Assert.True(Ship.transform.position.x > x + 1);
+    }
+
+    [Fact]
+    public void A_cleared_level_loads_the_next_after_2_s_and_the_last_wraps_to_level_0_at_NG_2()
+    {
+        StartGame();
+        foreach (var count in new[] { 22, 28, 16 })
+        {
+            foreach (var e in Enemies)
+                e.Kill();
+            Do("wait 1.9");
+            Assert.False(Scene.levelPanel.gameObject.activeSelf);
+            Do("wait 0.2");
+            Assert.True(Scene.levelPanel.gameObject.activeSelf);
+            Assert.Equal(count, Enemies.Count);
+            Do("wait 1.5");
+        }
+        Assert.Equal("LEVEL 4", Scene.levelPanel.level.text);
+        Assert.All(Intervals(Track(Enemies[0], 2)), t => Assert.InRange(t, 0.24f, 0.27f));
+    }
+
+    [Fact]
+    public void Body_contact_or_the_kill_zone_ends_the_game_and_the_panel_shows_score_and_record()
+    {
+        StartGame();
+        Enemies[0].Kill();
+        int score = M.GetScore();
+        Enemies[0].transform.position = Ship.transform.position;
+        Do("wait 1.1");
+        Assert.True(GameOverShown);
+        Assert.Equal(0, Time.timeScale);
+        Assert.Equal(score.ToString(), Scene.gameOverPanel.score.text);
+        Assert.Equal(score.ToString(), Scene.gameOverPanel.record.text);
+
+        StartGame();
+        Enemies[0].transform.position = GameObject.Find("KillZone").transform.position;
+        Do("wait 1.1");
+        Assert.True(GameOverShown);
+        Assert.Equal("0", Scene.gameOverPanel.score.text);
+        Assert.Equal(score, PlayerPrefs.GetInt("RecordScore"));
+        Assert.Equal(score.ToString(), Scene.gameOverPanel.record.text);
+    }
+
+    [Fact]
+    public void Pause_freezes_the_formation_and_the_ship_until_resume()
+    {
+        StartGame();
+        Do("pause");
+        Assert.True(Scene.pausePanel.gameObject.activeSelf);
+        var enemy = Enemies[0];
+        float x = enemy.transform.position.x;
+        Assert.Equal(0f, Moved("keys D 1"));
+        Do("wait 1");
+        Assert.Equal(x, enemy.transform.position.x);
+
+        Do("resume");
+        Assert.False(Scene.pausePanel.gameObject.activeSelf);
+        Do("wait 1");
+        Assert.NotEqual(x, enemy.transform.position.x);
+        Assert.True(Moved("keys D 1") > 2);
+    }
+
+    [Fact]
+    public void Sounds_play_the_music_changes_without_restarting_and_mute_silences()
+    {
+        Do("sound 4");
+        Assert.Equal("ENEMY_DEATH", Audio.played.Last().name);
+        Do("music 1");
+        Assert.Equal("GameMusic", Audio.clip.name);
+        int played = Audio.played.Count;
+        Do("music 1");
+        Do("play");
+        Assert.Equal(played, Audio.played.Count);
+
+        Do("mute on");
+        Assert.Equal(0, Audio.volume);
+        Do("mute off");
+        Assert.Equal(1, Audio.volume);
+    }
+
+    [Fact]
+    public void Log_in_posts_the_record_and_shows_the_board_then_log_out()
+    {
+        PlayerPrefs.SetInt("RecordScore", 120);
+        var stdout = System.Console.Out;
+        var printed = new StringWriter();
+        System.Console.SetOut(printed);
+        Do("login");
+        Do("leaderboard");
+        System.Console.SetOut(stdout);
+
+        Assert.Equal(new long[] { 120 }, ((PlayGamesPlatform)Social.Active).boards["LEADERBOARD_ID_PLACEHOLDER"]);
+        Assert.Equal(2, printed.ToString().Split("Leaderboard LEADERBOARD_ID_PLACEHOLDER: 120").Length - 1);
+        Do("logout");
+        Assert.False(Social.localUser.authenticated);
+    }
+
+    [Fact]
+    public void Menu_leaves_the_game_for_the_menu_and_its_music()
+    {
+        StartGame();
+        Do("pause");
+        Do("menu");
+        Assert.Equal(1, Application.loadedLevel);
+        Assert.Null(Scene);
+        Assert.Equal(1, Time.timeScale);
+        Assert.Equal("MenuMusic", Audio.clip.name);
+    }
+
+    [Fact]
+    public void ScreenFix_places_and_scales_a_HUD_item_for_the_screen()
+    {
+        Screen.width = 1920;
+        Screen.height = 1080;
+        StartGame();
+        Do("wait 0.1");
+        var fix = Object.FindObjectOfType<ScreenFix>().transform;
+        Assert.Equal(5f * 16 / 9, fix.position.x, 3);
+        Assert.Equal(5f, fix.position.y, 3);
+        Assert.Equal(1.5f, fix.localScale.x);
+        Assert.Equal(1.5f, fix.localScale.y);
+    }
+
+    [Fact]
+    public void The_background_starts_in_the_middle_band_flows_and_wraps()
+    {
+        StartGame();
+        var background = Object.FindObjectOfType<WrapFLow>().transform;
+        float y = background.position.y;
+        Assert.InRange(y, -5f, 5f);
+        Do("wait 1");
+        Assert.Equal(y - 1, background.position.y, 2);
+        background.position = new Vector3(0, -9.99f, 0);
+        Do("wait 0.1");
+        Assert.True(background.position.y > 9);
     }
 }

@@ -38,5 +38,27 @@ public abstract class Play
 
     protected static int Hearts => Object.FindObjectsOfType<LifeChecker>(true).Sum(l => l.sockets.Count(s => s.sprite == l.fullHeart));
 
-    protected static void Shot(bool isEnemy, Vector3 at) => M.bulletFactory.SpawnBullet((int)(isEnemy ? BULLETS.ENEMY : BULLETS.PLAYER), isEnemy, 1, at.x, at.y);
+    /// <summary>A bullet fired from the given point, at speed 1.</summary>
+    protected static BulletObject Shot(bool isEnemy, Vector3 at)
+    {
+        var before = Object.FindObjectsOfType<BulletObject>();
+        M.bulletFactory.SpawnBullet((int)(isEnemy ? BULLETS.ENEMY : BULLETS.PLAYER), isEnemy, 1, at.x, at.y);
+        return Object.FindObjectsOfType<BulletObject>().Except(before).Single();
+    }
+
+    protected static void Hit(Component target, bool byEnemy)
+    {
+        Shot(byEnemy, target.transform.position);
+        Engine.Step();
+        Engine.Step();
+    }
+
+    protected static float Moved(string command)
+    {
+        float x = Ship.transform.position.x;
+        Do(command);
+        return Ship.transform.position.x - x;
+    }
+
+    protected static bool GameOverShown => Scene.gameOverPanel.gameObject.activeSelf;
 }

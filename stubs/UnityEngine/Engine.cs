@@ -183,10 +183,14 @@ namespace UnityEngine
                     if (!Active(a) || !Active(b) || !Overlap(a.bounds, b.bounds))
                         continue;
                     var message = touching.Contains((a, b)) ? "OnTriggerStay2D" : "OnTriggerEnter2D";
-                    now.Add((a, b));
-                    now.Add((b, a));
                     SendToObject(a.gameObject, message, b);
                     SendToObject(b.gameObject, message, a);
+                    // A box that a message put to sleep leaves the pair; it enters anew when it wakes.
+                    if (Active(a) && Active(b))
+                    {
+                        now.Add((a, b));
+                        now.Add((b, a));
+                    }
                 }
             touching = now;
         }
