@@ -10,22 +10,6 @@ using Xunit;
 /// </summary>
 public class JobTests : Play
 {
-    /// <summary>An enemy's positions each time it moves, with the time of the move.</summary>
-    internal static List<(float time, Vector3 at)> Track(EnemyObject enemy, float seconds)
-    {
-        var moves = new List<(float, Vector3)> { (Time.time, enemy.transform.position) };
-        Game.Wait(seconds, () =>
-        {
-            var at = enemy.transform.position;
-            if (at.x != moves.Last().Item2.x || at.y != moves.Last().Item2.y)
-                moves.Add((Time.time, at));
-        });
-        return moves;
-    }
-
-    internal static float[] Intervals(List<(float time, Vector3 at)> moves) =>
-        moves.Skip(2).Select((m, i) => m.time - moves[i + 1].time).ToArray();
-
     [Fact]
     public void Start_loads_the_menu_and_plays_its_music()
     {

@@ -61,4 +61,20 @@ public abstract class Play
     }
 
     protected static bool GameOverShown => Scene.gameOverPanel.gameObject.activeSelf;
+
+    /// <summary>An enemy's positions each time it moves, with the time of the move.</summary>
+    protected static List<(float time, Vector3 at)> Track(EnemyObject enemy, float seconds)
+    {
+        var moves = new List<(float, Vector3)> { (Time.time, enemy.transform.position) };
+        Game.Wait(seconds, () =>
+        {
+            var at = enemy.transform.position;
+            if (at.x != moves.Last().Item2.x || at.y != moves.Last().Item2.y)
+                moves.Add((Time.time, at));
+        });
+        return moves;
+    }
+
+    protected static float[] Intervals(List<(float time, Vector3 at)> moves) =>
+        moves.Skip(2).Select((m, i) => m.time - moves[i + 1].time).ToArray();
 }

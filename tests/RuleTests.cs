@@ -59,10 +59,10 @@ public class RuleTests : Play
     {
         StartGame();
         var enemy = Enemies[0];
-        Assert.All(JobTests.Intervals(JobTests.Track(enemy, 2)), t => Assert.InRange(t, 0.49f, 0.52f));
+        Assert.All(Intervals(Track(enemy, 2)), t => Assert.InRange(t, 0.49f, 0.52f));
         foreach (var e in Enemies.Where(e => e != enemy).Take(8))
             e.Kill();
-        Assert.All(JobTests.Intervals(JobTests.Track(enemy, 2)), t => Assert.InRange(t, 0.24f, 0.27f));
+        Assert.All(Intervals(Track(enemy, 2)), t => Assert.InRange(t, 0.24f, 0.27f));
     }
 
     [Fact]
