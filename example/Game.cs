@@ -132,7 +132,7 @@ public static class Game
         string text = "scene " + Application.loadedLevel;
         if (s != null)
         {
-            var slider = GameObject.Find("Slider")?.GetComponent<Slider>() ?? Object.FindObjectsOfType<Slider>(true)[0];
+            var slider = Object.FindObjectsOfType<Slider>(true)[0];
             var life = Object.FindObjectsOfType<LifeChecker>(true)[0];
             var laserOn = Object.FindObjectsOfType<Button>(true)[0].interactable;
             string panel = s.levelPanel.gameObject.activeSelf ? "level" : s.pausePanel.gameObject.activeSelf ? "pause"

@@ -49,7 +49,7 @@ namespace UnityEngine
             Time.now += FrameTime * Time.timeScale;
             Time.unscaledNow += FrameTime;
 
-            var live = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+            var live = Object.FindObjectsOfType<MonoBehaviour>();
             foreach (var b in live.Where(b => !b.started && Active(b)))
             {
                 b.started = true;
@@ -98,7 +98,7 @@ namespace UnityEngine
                 if (o.activeInHierarchy && !o.awoken)
                     Enable(o);
             if (announce)
-                foreach (var b in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().ToList())
+                foreach (var b in Object.FindObjectsOfType<MonoBehaviour>())
                     Send(b, "OnLevelWasLoaded", level);
         }
 
