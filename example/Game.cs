@@ -75,8 +75,16 @@ public static class Game
                 case "resume": InGame().ResumePause(); Engine.Step(); break;
                 case "control": InGame().changeControl(int.Parse(w[1])); break;
                 case "mute": manager.ToogleMute(w[1] == "on" ? true : w[1] == "off" ? false : throw new System.FormatException()); break;
-                case "sound": Menu().soundId = int.Parse(w[1]); Menu().LaunchSound(); break;
-                case "music": Menu().musicId = int.Parse(w[1]); Menu().LaunchMusic(); break;
+                case "sound":
+                    var soundButton = Menu();
+                    soundButton.soundId = int.Parse(w[1]);
+                    soundButton.LaunchSound();
+                    break;
+                case "music":
+                    var musicButton = Menu();
+                    musicButton.musicId = int.Parse(w[1]);
+                    musicButton.LaunchMusic();
+                    break;
                 case "login": manager.rankingController.LogIn(); break;
                 case "leaderboard": manager.rankingController.ShowLeaderBoard(); break;
                 case "logout": manager.rankingController.OnLogOut(); break;
