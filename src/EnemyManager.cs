@@ -134,7 +134,7 @@ public class EnemyManager {
     }
     public void checkEnemiesInactives()
     {
-        foreach(EnemyObject e in enemiesOnScene)
+        foreach(EnemyObject e in enemiesOnScene.ToArray())
         {
             if (!e.Alive())
             {

@@ -301,6 +301,10 @@ public class GiraldeitorController : MonoBehaviour
 
     public void Kill()
     {
+        if (!alive) {
+            return;
+        }
+
         alive = false;
         Manager.Instance.PlaySound((int)SOUNDS.PLAYER_DEATH);
         animator.SetTrigger("Dead");

@@ -68,6 +68,11 @@ public class Manager: Singleton<Manager>
 
 	private bool reset;
 
+	/// <summary>
+	/// The pending step of the slider fill chain, so that a new fill or the drain stops it.
+	/// </summary>
+	private IEnumerator sliderFill;
+
 	[HideInInspector]
 	public Vector3 outScene = new Vector3 (-500, 0, 0);
 
@@ -314,8 +319,9 @@ public class Manager: Singleton<Manager>
 		// While the drain animation runs, no fill is started. resetSlider starts updateSlider when
 		// it ends, which picks up charge gained in the meantime.
 		if (!reset) {
-			StopCoroutine(updateSlider());
-			StartCoroutine (updateSlider());	
+			if (sliderFill != null)
+				StopCoroutine(sliderFill);
+			StartCoroutine (sliderFill = updateSlider());	
 		}
 	}
 
@@ -349,7 +355,8 @@ public class Manager: Singleton<Manager>
 		laserCountAux = 1;
 		laserCount = 0;
 		DisableLaser(true);
-		StopCoroutine(updateSlider());
+		if (sliderFill != null)
+			StopCoroutine(sliderFill);
 		StartCoroutine (resetSlider());
 	}
 
@@ -373,7 +380,7 @@ public class Manager: Singleton<Manager>
 		else{
 			reset = false;
 			laserCountAux = 0;
-			StartCoroutine(updateSlider());
+			StartCoroutine(sliderFill = updateSlider());
 		}
 
 	}
@@ -394,7 +401,7 @@ public class Manager: Singleton<Manager>
 		laserSlider.value = laserCountAux;
 
 		if(laserCountAux < laserCount)
-			StartCoroutine(updateSlider());
+			StartCoroutine(sliderFill = updateSlider());
 
 		if(laserCountAux >= 1){
 			DisableLaser(false);

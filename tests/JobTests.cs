@@ -139,7 +139,7 @@ public class JobTests : Play
         var column = Enemies.Where(e => e.transform.position.x == Enemies.Min(o => o.transform.position.x)).ToList();
         foreach (var e in Enemies.Except(column).Take(10))
             e.Kill();
-        Do("wait 1");
+        Do("wait 7");
         var bar = Object.FindObjectOfType<UnityEngine.UI.Slider>();
         Assert.True(bar.value >= 1);
 
@@ -220,6 +220,14 @@ public class JobTests : Play
         Do("wait 1");
         Assert.NotEqual(x, enemy.transform.position.x);
         Assert.True(Moved("keys D 1") > 2);
+
+        // Resume clears an enemy that is listed but no longer alive.
+        var dead = Enemies.Last();
+        dead.Kill();
+        M.enemyManager.AddEnemyToList(dead);
+        Do("pause");
+        Do("resume");
+        Assert.False(Scene.pausePanel.gameObject.activeSelf);
     }
 
     [Fact]
