@@ -288,14 +288,14 @@ public class Manager: Singleton<Manager>
 	void ExecNextLevel(){
 
 		// Every bullet and enemy is despawned before the next level loads, so none carry over.
-		BulletObject[] bullets = (BulletObject[]) GameObject.FindObjectsOfType<BulletObject>();
+		BulletObject[] bullets = GameObject.FindObjectsOfType<BulletObject>();
 
 		foreach(BulletObject bullet in bullets){
 
 			TrashMan.despawn(bullet.gameObject);
 		}
 
-		EnemyObject[] enemies = (EnemyObject[]) GameObject.FindObjectsOfType<EnemyObject>();
+		EnemyObject[] enemies = GameObject.FindObjectsOfType<EnemyObject>();
 
 		foreach(EnemyObject enemy in enemies){
 			
@@ -369,7 +369,7 @@ public class Manager: Singleton<Manager>
         yield return new WaitForSeconds(.05f);
         reset = true;
 		if(laserSlider == null && Application.loadedLevel == 2){
-			laserSlider = (GameObject.Find("Slider")).GetComponent<Slider>();
+			laserSlider = GameObject.Find("Slider").GetComponent<Slider>();
 		}
 		laserSlider.value = laserCountAux;
 		
@@ -394,7 +394,7 @@ public class Manager: Singleton<Manager>
 
         yield return new WaitForSeconds(.05f);
         if (laserSlider == null && Application.loadedLevel == 2){
-			laserSlider = (GameObject.Find("Slider")).GetComponent<Slider>();
+			laserSlider = GameObject.Find("Slider").GetComponent<Slider>();
 		}
 		if(laserCount > 0)
 			laserCountAux+=.01f;
